@@ -319,7 +319,7 @@ namespace SelvaLix
             }
             if (DISPLAYING_DEBUG_DATA)
             {
-                Util.DebugDisplay.drawDebugData(this);
+                DebugDisplay.drawDebugData(this);
             }
             // During transitions, the back buffer is faded by the alpha still remaining.
             if (TransitionAlpha < 255)

@@ -183,7 +183,7 @@ namespace SelvaLix
                 Vector2 textPosition = (viewportSize - textSize) / 2;
 
                 // Alpha follows the transition, so the name fades in with the screen.
-                Color color = new Color(255, 255, 255, TransitionAlpha);
+                Color color = new Color(255, 255, 255, (int)TransitionAlpha);
 
                 // Draw the text.
                 if(message != null)

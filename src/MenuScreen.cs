@@ -116,7 +116,7 @@ namespace SelvaLix
             Vector2 titlePosition = new Vector2(ScreenManager.GraphicsDevice.Viewport.Width / 2, 80);
             Vector2 titleOrigin = font.MeasureString(menuTitle) / 2;
             // Title alpha follows the transition; the shadow below stays opaque black.
-            Color titleColor = new Color(255, 255, 255,  TransitionAlpha);
+            Color titleColor = new Color(255, 255, 255, (int)TransitionAlpha);
             float titleScale = 1;
 
             // The title rises with the transition, up to 100 px; at 0.5 it is 25 px up.

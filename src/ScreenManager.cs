@@ -361,7 +361,7 @@ namespace SelvaLix
 
             // Alpha is cast to a byte, so it is expected to lie in 0–255.
             spriteBatch.Draw(blankTexture, new Rectangle(0, 0, viewport.Width, viewport.Height),
-                new Color(0, 0, 0, (byte)alpha));
+                new Color(0, 0, 0, (int)(byte)alpha));
 
             spriteBatch.End();
         }

@@ -30,7 +30,7 @@ namespace SelvaLix
 
         public bool WeaponsTest;
 
-        public bool JamieControls;
+        public bool DorteroControls;
         public bool depthOfField;
 
         public bool minimalist;
@@ -67,7 +67,7 @@ namespace SelvaLix
             loggingInputs = false;
 
             WeaponsTest = false;
-            JamieControls = false;
+            DorteroControls = false;
             depthOfField = false;
 
             minimalist = false;
