@@ -13,8 +13,10 @@ namespace SelvaLix
         GraphicsDeviceManager graphics;
         SpriteBatch spriteBatch;
         private ScreenManager screenManager;
-        public Game1()
+        private string levelPath;
+        public Game1(string levelPath = null)
         {
+            this.levelPath = levelPath;
             Window.Title = "SelvaLix";
             graphics = new GraphicsDeviceManager(this);
             graphics.PreferredBackBufferHeight = 800;
@@ -37,7 +39,12 @@ namespace SelvaLix
             // Update and Draw.
             Components.Add(screenManager);
             Debug.init(screenManager, screenManager.Game.Content);
-            screenManager.AddScreen(new PressStartScreen(), null);
+            // A level file given to the program starts that level instead of the title.
+            if (levelPath != null)
+                LevelLoadingScreen.Load(screenManager, true, PlayerIndex.One, levelPath);
+            else
+                screenManager.AddScreen(new PressStartScreen(), null);
+            SaveData.LoadData(screenManager);
         }
 
         protected override void UnloadContent()
