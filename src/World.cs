@@ -77,6 +77,10 @@ namespace SelvaLix
         {
             base.LoadContent();
             Content = ScreenManager.Game.Content;
+            // A death leaves the shared scale zoomed in and the zoom rate raised, so every run
+            // starts again from the first values.
+            pixel_scale = pixel_Scale_To = 6.2f;
+            ZOOM_RATE = 1;
 
             ControllingPlayer = this.ScreenManager.controllingPlayer;
             player = new PlayerShip(sman, this, new Vector2(200, 200));

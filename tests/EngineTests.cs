@@ -99,8 +99,8 @@ namespace SelvaLix.Tests
             using (GameHost host = new GameHost())
             {
                 int before = TextureBank.textures.Count;
-                Texture2D first = TextureBank.load("Bullet", host.Game.Content);
-                Texture2D second = TextureBank.load("Bullet", host.Game.Content);
+                Texture2D first = TextureBank.load("Other/GameLogo", host.Game.Content);
+                Texture2D second = TextureBank.load("Other/GameLogo", host.Game.Content);
                 Assert.Same(first, second);
                 Assert.Equal(before + 1, TextureBank.textures.Count);
 
@@ -110,7 +110,7 @@ namespace SelvaLix.Tests
                 Assert.Equal(before, TextureBank.textures.Count);
 
                 Assert.False(first.IsDisposed);
-                Assert.Same(first, TextureBank.load("Bullet", host.Game.Content));
+                Assert.Same(first, TextureBank.load("Other/GameLogo", host.Game.Content));
                 TextureBank.unload(first);
             }
         }
