@@ -21,8 +21,8 @@ namespace SelvaLix
         public int selectedTileindex;
         public int numberOfTiles;
         public Rectangle drawPos;
-        public List<Texture2D> tiles;
-        public List<Texture2D> uTiles;
+        public List<Texture2D> tiles = new List<Texture2D>();
+        public List<Texture2D> uTiles = new List<Texture2D>();
         public float transitionAlpha;
         public Color transitionColor;
 
