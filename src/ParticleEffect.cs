@@ -180,6 +180,8 @@ namespace SelvaLix {
 								if ( (p.a == 0 && p.r == 0 && p.g == 0 && p.b == 0) || currentScale <= 0 || timeLived > particleTTL ) {
 										returnParticle( particles[i] );
 										particles.RemoveAt( i );
+										// Step back so the particle shifted into slot i is not skipped.
+										i--;
 								} else {
 										particles[i] = p;
 								}
