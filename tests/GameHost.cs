@@ -50,6 +50,16 @@ namespace SelvaLix.Tests
         }
 
         /// <summary>
+        /// Steps until the level that is loading is the top screen.
+        /// </summary>
+        public Level WaitForLevel()
+        {
+            for (int i = 0; i < 60 && !(Top is Level); i++)
+                Step();
+            return Assert.IsType<Level>(Top);
+        }
+
+        /// <summary>
         /// Runs frames of 1/60 s with the given keys held, then one frame with none.
         /// </summary>
         public void Press(params Keys[] keys)

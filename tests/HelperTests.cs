@@ -63,9 +63,7 @@ namespace SelvaLix.Tests
         {
             using (GameHost host = new GameHost("Levels/Sample.xml"))
             {
-                for (int i = 0; i < 60 && !(host.Top is Level); i++)
-                    host.Step();
-                Level level = Assert.IsType<Level>(host.Top);
+                Level level = host.WaitForLevel();
                 ParticleEffect effect = new ParticleEffect(host.Screens, new Vector2(100, 100), new Vector2(10, 0), "Other/Circle")
                 {
                     minParticles = 12, maxParticles = 13, minVelocity = new Vector2(50, 50), Colour = Color.White,
@@ -96,9 +94,7 @@ namespace SelvaLix.Tests
         {
             using (GameHost host = new GameHost("Levels/Sample.xml"))
             {
-                for (int i = 0; i < 60 && !(host.Top is Level); i++)
-                    host.Step();
-                Level level = Assert.IsType<Level>(host.Top);
+                Level level = host.WaitForLevel();
                 Camera cam = new Camera(1f, 0f, Vector2.Zero, level);
                 Assert.Equal(new Vector2(640, 400), cam.Pos);
                 Assert.Equal(new Vector2(640, 400), Vector2.Transform(new Vector2(640, 400), cam.get_transformation(host.Game.GraphicsDevice)));
@@ -140,9 +136,7 @@ namespace SelvaLix.Tests
         {
             using (GameHost host = new GameHost("Levels/Sample.xml"))
             {
-                for (int i = 0; i < 60 && !(host.Top is Level); i++)
-                    host.Step();
-                Level level = Assert.IsType<Level>(host.Top);
+                Level level = host.WaitForLevel();
                 BackgroundObject moving = new SpritePlacementData(new Vector2(10, 20), new Vector2(2, 3), 0.4f, 5).BackgroundObjectVersion;
                 Assert.Equal(new Vector2(10, 20), moving.pos);
                 Assert.Equal(2f, moving.XScale);

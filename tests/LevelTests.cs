@@ -12,9 +12,7 @@ namespace SelvaLix.Tests
     {
         static Level OpenLevel(GameHost host)
         {
-            for (int i = 0; i < 60 && !(host.Top is Level); i++)
-                host.Step();
-            Level level = Assert.IsType<Level>(host.Top);
+            Level level = host.WaitForLevel();
             host.Step(70);
             return level;
         }
