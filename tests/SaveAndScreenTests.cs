@@ -62,8 +62,10 @@ namespace SelvaLix.Tests
                 Assert.Equal(40, score.distancePoints);
                 Assert.True(Settings.s.DorteroControls);
                 Assert.Equal(0.25f, Settings.s.volume);
-                Settings.s = new SettingsStruct(true);
             }
+            // Later games start from the defaults again.
+            File.Delete(save);
+            Settings.s = new SettingsStruct(true);
         }
 
         [Fact]
