@@ -115,9 +115,9 @@ namespace SelvaLix
                 // shake.
                 Vector2 distance = new Vector2((float)(distanceX * level.timeDilation), (float)(distanceY * level.timeDilation));
                 Move(distance);
-                // The limit is the length of the latest random offset, and shake() re-rolls it on
-                // every step.
-                if (shakeCount > this.distance)
+                // The shake ends once its counted frames, at this frame's length, reach the
+                // requested duration.
+                if (shakeCount * gameTime.ElapsedGameTime.TotalSeconds >= durationInSeconds)
                 {
                     shaking = false;
                     shakeCount = 0;
@@ -136,18 +136,18 @@ namespace SelvaLix
                 float zoomDelta = 0;
 
                 // If the step would be smaller than MIN_ZOOMTO_AMOUNT, a fixed step of 0.0005
-                // toward zoomTo is used. Otherwise it is zoomTo * dt * rate: zoomTo 2, rate 1 and
-                // dt 1/60 give about 0.033.
+                // toward zoomTo is used. Otherwise it is (zoomTo - Zoom) * dt * rate: zoom 1,
+                // zoomTo 3, rate 1 and dt 1/60 give about 0.033.
                 if (MIN_ZOOMTO_AMOUNT > Math.Abs((zoomTo - Zoom) * (float)gameTime.ElapsedGameTime.TotalSeconds * zoomToRate))
                     zoomDelta = zoomTo < Zoom ? -MIN_ZOOMTO_AMOUNT : MIN_ZOOMTO_AMOUNT;
                 else
-                    zoomDelta = zoomTo * (float)gameTime.ElapsedGameTime.TotalSeconds * zoomToRate;
+                    zoomDelta = (zoomTo - Zoom) * (float)gameTime.ElapsedGameTime.TotalSeconds * zoomToRate;
 
                 zoomToChange += zoomDelta;
 
-                // Easing ends once the summed change reaches |zoomTo|. The delta of that final
+                // Easing ends once zoomTo is no further than this step. The delta of that final
                 // frame is not applied.
-                if (Math.Abs(zoomToChange) >= Math.Abs(zoomTo))
+                if (Math.Abs(zoomTo - Zoom) <= Math.Abs(zoomDelta))
                     shiftingZoom = false;
                 else
                     Zoom = Zoom + zoomDelta;

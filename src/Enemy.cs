@@ -73,6 +73,12 @@ namespace SelvaLix
                         // player's list, so it can be reused.
                         Weapon.bulletPool.Add(world.player.getBullets()[i]);
                         world.player.getBullets().RemoveAt(i);
+                        // Step back so the bullet that shifted into slot i is not skipped; once
+                        // the hit has taken this enemy out of the wave, no more bullets or
+                        // contacts count against it.
+                        i--;
+                        if (!world.enemies.Contains(this))
+                            return;
                     }
                 }
                 if (Vector2.Distance(pos, world.player.pos) < (hitboxRange + world.player.collisionRange) / 2.0f * World.pixel_scale)

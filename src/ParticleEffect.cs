@@ -125,6 +125,11 @@ namespace SelvaLix {
 						float seconds = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
 						this.currentRotation += this.rotationRate * seconds;
+						// Shared effect state advances once a frame, whatever the number of live particles.
+						this.currentScale += this.scaleChange * seconds;
+						// Lifetime counts in hundredths: a particleTTL of 500 needs 50000 accumulated
+						// seconds.
+						this.timeLived += seconds / 100.0f;
 
 						for ( int i = 0; i < particles.Count; i++ ) {
 								Particle p = particles[i];
@@ -168,12 +173,6 @@ namespace SelvaLix {
 										p.b = 0;
 								}
 								#endregion
-								// Shared effect state advanced inside the per-particle loop, so
-								// every live particle adds one step per frame.
-								this.currentScale += this.scaleChange * seconds;
-								// Lifetime counts in hundredths: a particleTTL of 500 needs 50000
-								// accumulated seconds.
-								this.timeLived += seconds / 100.0f;
 
 								// Removed once fully black and transparent, scaled to nothing, or
 								// past its lifetime.
@@ -193,11 +192,11 @@ namespace SelvaLix {
 						Vector2 origin = new Vector2( particleTexture.Width / 2, particleTexture.Height / 2 );
 
 						for ( int i = 0; i < particles.Count; i++ ) {
-								//set colour
-								c.R = (byte)(particles[i].r * 255.0f * particles[i].a);
-								c.G = (byte)(particles[i].g * 255.0f * particles[i].a);
-								c.B = (byte)(particles[i].b * 255.0f * particles[i].a);
-								c.A = (byte)(particles[i].a * 255.0f * particles[i].a);
+								//set colour, capped at 255 as channels above 1 are not capped in Update
+								c.R = (byte)MathHelper.Clamp( particles[i].r * 255.0f * particles[i].a, 0, 255 );
+								c.G = (byte)MathHelper.Clamp( particles[i].g * 255.0f * particles[i].a, 0, 255 );
+								c.B = (byte)MathHelper.Clamp( particles[i].b * 255.0f * particles[i].a, 0, 255 );
+								c.A = (byte)MathHelper.Clamp( particles[i].a * 255.0f * particles[i].a, 0, 255 );
 								#region Draw code
 								//normal and enlarge-on-fadeout mode
 								if ( (drawMode == DrawMode.Normal) || drawMode == DrawMode.EnlargeOnFadeoutAlpha ) {

@@ -156,7 +156,7 @@ namespace SelvaLix
             return guns[weaponLevel].bullets;
         }
         /// <summary>
-        /// Steps to the next gun and copies the bullets already in flight into it, so they keep
+        /// Steps to the next gun and moves the bullets already in flight into it, so they keep
         /// being updated and drawn. Stays on the last gun at the cap.
         /// </summary>
         public void levelUp()
@@ -172,6 +172,7 @@ namespace SelvaLix
                 {
                     guns[weaponLevel].bullets.Add(guns[weaponLevel - 1].bullets[i]);
                 }
+                guns[weaponLevel - 1].bullets.Clear();
             }
         }
         /// <summary>

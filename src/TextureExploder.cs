@@ -43,7 +43,7 @@ namespace SelvaLix
                 c = new Color[tex.Width * tex.Height];
             }
             tex.GetData<Color>(c);
-            harvestColorData(c, topleft, tex);
+            harvestColorData(c, topleft, tex.Width, tex.Height);
         }
 
         public static void explodeTexture(Texture2D tex, Vector2 posi, Rectangle source)
@@ -52,18 +52,16 @@ namespace SelvaLix
             Color[] c;
             c = colorBuffer;
             tex.GetData<Color>(0,source,colorBuffer,0,PlayerShip.SHEET_ITEM_SIZE* PlayerShip.SHEET_ITEM_SIZE);
-            harvestColorData(c, topleft, tex);
+            harvestColorData(c, topleft, PlayerShip.SHEET_ITEM_SIZE, PlayerShip.SHEET_ITEM_SIZE);
         }
 
-        private static void harvestColorData(Color[] c,Vector2 topleft,Texture2D tex){
+        private static void harvestColorData(Color[] c,Vector2 topleft,int wid,int hei){
             Color color;
-            int hei = 32;
-            int wid = 32;
             for (int i = 0; i < hei; i++ )
             {
                 for (int j = 0; j < wid; j++ )
                 {
-                    color = c[i * hei + j];
+                    color = c[i * wid + j];
                     int pindex = startIndex;
                     // Fully transparent pixels spawn no particle and do not advance startIndex.
                     if (!color.Equals(Color.Transparent))
@@ -73,11 +71,12 @@ namespace SelvaLix
                         pindex = startIndex % MAX_PARTICLES;
                         pos[pindex] = topleft + new Vector2(j, i) * World.pixel_scale;
                         // The direction points from the cell centre to the pixel, so the pixels
-                        // fly outward radially.
-                        dir[pindex] = new Vector2(j - hei / 2, i - wid / 2);
-                        dir[pindex].Normalize();
+                        // fly outward radially; the pixel at the centre itself stays put.
+                        dir[pindex] = new Vector2(j - wid / 2, i - hei / 2);
+                        if (dir[pindex] != Vector2.Zero)
+                            dir[pindex].Normalize();
                         spd[pindex] = START_SPEED + (float)(Utils.random.NextDouble() * SPEED_VARIANCE);
-                        clr[pindex] = c[i * hei + j];
+                        clr[pindex] = c[i * wid + j];
                         startIndex += (1 % MAX_PARTICLES);
                     }
                 }

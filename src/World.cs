@@ -107,7 +107,8 @@ namespace SelvaLix
         public override void UnloadContent()
         {
             base.UnloadContent();
-
+            backgroundEnemiesRT.Dispose();
+            bgRT2.Dispose();
         }
 
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)

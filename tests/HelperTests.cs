@@ -86,6 +86,38 @@ namespace SelvaLix.Tests
                 level.ParticleEffects.Add(effect);
                 host.Step(2);
                 Assert.Empty(level.ParticleEffects);
+
+                // The burst shrinks once a frame, not once a particle: from scale 1 at -1 a
+                // second, all twelve live through half a second.
+                ParticleEffect shrinking = new ParticleEffect(host.Screens, new Vector2(100, 100), Vector2.Zero, "Other/Circle")
+                {
+                    minParticles = 12, maxParticles = 13, Colour = Color.White, scaleChange = -1, drawMode = DrawMode.Alpha,
+                };
+                shrinking.LoadContent();
+                shrinking.createPartcles();
+                shrinking.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(0.5)));
+                Assert.Equal(12, shrinking.particles.Count);
+                shrinking.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(0.6)));
+                Assert.Empty(shrinking.particles);
+
+                // A channel that brightens past 1 draws at full white, not wrapped round to grey.
+                ParticleEffect bright = new ParticleEffect(host.Screens, new Vector2(32, 32), Vector2.Zero, "Other/Circle")
+                {
+                    minParticles = 1, maxParticles = 2, Colour = Color.White, colourDecay = new Vector4(1, 1, 1, 1), drawMode = DrawMode.Alpha,
+                };
+                bright.LoadContent();
+                bright.createPartcles();
+                bright.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(0.5)));
+                RenderTarget2D target = new RenderTarget2D(host.Game.GraphicsDevice, 64, 64);
+                host.Game.GraphicsDevice.SetRenderTarget(target);
+                host.Game.GraphicsDevice.Clear(Color.Black);
+                host.Screens.SpriteBatch.Begin();
+                bright.Draw(Frame);
+                host.Screens.SpriteBatch.End();
+                host.Game.GraphicsDevice.SetRenderTarget(null);
+                Color[] pixel = new Color[1];
+                target.GetData(0, new Rectangle(32, 32, 1, 1), pixel, 0, 1);
+                Assert.Equal(Color.White, pixel[0]);
             }
         }
 
@@ -110,16 +142,22 @@ namespace SelvaLix.Tests
                 Assert.False(cam.shaking);
                 Assert.NotEqual(new Vector2(640, 400), cam.Pos);
 
+                // The target is relative: 1.5 at zoom 2 eases up to 3, then 0.5 eases down to 1.5.
                 Settings.s.screenstretchMode = true;
-                cam.ZoomBy(0.5f, 2);
+                cam.Zoom = 2;
                 float last = cam.Zoom;
-                for (int i = 0; i < 60; i++)
+                foreach (float factor in new[] { 1.5f, 0.5f })
                 {
-                    cam.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60.0)));
-                    Assert.True(cam.Zoom >= last);
-                    last = cam.Zoom;
+                    float target = cam.Zoom * factor;
+                    cam.ZoomBy(factor, 2);
+                    for (int i = 0; i < 300; i++)
+                    {
+                        cam.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60.0)));
+                        Assert.True(factor > 1 ? cam.Zoom >= last : cam.Zoom <= last);
+                        last = cam.Zoom;
+                    }
+                    Assert.Equal(target, cam.Zoom, 2);
                 }
-                Assert.Equal(1.5f, cam.Zoom, 1);
                 cam.Update(Frame);
                 Assert.Equal(last, cam.Zoom);
 

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -66,6 +67,36 @@ namespace SelvaLix.Tests
                 host.Step();
                 Assert.Equal(PlayerShip.MAX_HEALTH - 1, world.player.health);
                 Assert.Equal(0.9f, Field<ProgressHUD>(world, "hud").health);
+
+                // Three bullets on one enemy in the same frame: one kill, and the other two fly on.
+                GameTime still = new GameTime(TimeSpan.Zero, TimeSpan.Zero);
+                int kills = world.totalKilled;
+                Enemy crowded = world.enemies[0];
+                crowded.pos = new Vector2(600, 500);
+                world.player.getBullets().Clear();
+                world.player.getBullets().AddRange(Enumerable.Repeat(new Vector4(600, 500, 0, 0), 3));
+                crowded.Update(still);
+                Assert.Equal(kills + 1, world.totalKilled);
+                Assert.Equal(2, world.player.getBullets().Count);
+                // A strong enemy takes a hit from each of them.
+                StrongEnemy strong = new StrongEnemy(host.Screens, world, new Vector2(600, 500));
+                strong.LoadContent();
+                world.enemies.Add(strong);
+                strong.Update(still);
+                Assert.Equal(1, strong.HP);
+                Assert.Empty(world.player.getBullets());
+
+                // A whole texture of any size bursts pixel for pixel from its own rows.
+                Texture2D shape = new Texture2D(host.Game.GraphicsDevice, 48, 16);
+                Color[] pixels = new Color[48 * 16];
+                pixels[2 * 48 + 40] = Color.Red;
+                shape.SetData(pixels);
+                int slot = TextureExploder.startIndex % TextureExploder.MAX_PARTICLES;
+                TextureExploder.explodeTexture(shape, new Vector2(500, 500));
+                Assert.Equal(slot + 1, TextureExploder.startIndex % TextureExploder.MAX_PARTICLES);
+                Assert.Equal(Color.Red, TextureExploder.clr[slot]);
+                Assert.Equal(new Vector2(500, 500) - new Vector2(24, 8) * World.pixel_scale + new Vector2(40, 2) * World.pixel_scale, TextureExploder.pos[slot]);
+                Assert.Equal(Vector2.Normalize(new Vector2(16, -6)), TextureExploder.dir[slot]);
             }
         }
 
@@ -210,6 +241,12 @@ namespace SelvaLix.Tests
                 host.Hold(1, Keys.Space);
                 Assert.Equal(3, world.player.getBullets().Count);
                 Assert.Equal(3, world.player.getBullets().Select(b => b.Y).Distinct().Count());
+
+                // Shots in flight move up with the gun and are not left behind in the old one.
+                world.player.levelUp();
+                Assert.Equal(3, world.player.getBullets().Count);
+                world.player.levelDown();
+                Assert.Empty(world.player.getBullets());
             }
         }
 
