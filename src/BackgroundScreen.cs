@@ -94,7 +94,7 @@ namespace SelvaLix
 
 
 
-            spriteBatch.Draw(backgroundTexture, logoScreen, null, new Color(fade,fade,fade,fade/2f), imageRotation,new Vector2(backgroundTexture.Width/2,backgroundTexture.Height/2), SpriteEffects.None, 0.8f);
+            spriteBatch.Draw(backgroundTexture, logoScreen, null, new Color(fade,fade,fade,fade/2), imageRotation,new Vector2(backgroundTexture.Width/2,backgroundTexture.Height/2), SpriteEffects.None, 0.8f);
 
             spriteBatch.End();
 

@@ -42,7 +42,7 @@ namespace SelvaLix
 				Level level;
 
 				ContentManager content = new ContentManager(screenManager.Game.Services, "Content");
-				System.Xml.XmlReader xmlRdr = System.Xml.XmlReader.Create(TitleContainer.OpenStream(levelPath));
+				using System.Xml.XmlReader xmlRdr = System.Xml.XmlReader.Create(TitleContainer.OpenStream(levelPath), new System.Xml.XmlReaderSettings { CloseInput = true });
 				
 				// The cursor must sit on the level element before its attributes are read.
 				while (xmlRdr.Name != "level")
@@ -859,8 +859,9 @@ namespace SelvaLix
 		
 		public static void drawDebugData(Level level)
 		{
-			// Content is loaded on first draw, using the level's own content and screen managers.
-			if(!isLoaded) LoadContent(level.Content, level.ScreenManager);
+			// Content is loaded on first draw, using the game's content manager, which outlives
+			// the level, and the level's screen manager.
+			if(!isLoaded) LoadContent(level.ScreenManager.Game.Content, level.ScreenManager);
 
 			Viewport viewport = level.ScreenManager.GraphicsDevice.Viewport;
 

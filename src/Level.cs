@@ -78,7 +78,7 @@ namespace SelvaLix
         public string path = "";
         private float averageFrameRate;
         private float stickyFrictionTime;
-        public bool updateThreadRunning;
+        public volatile bool updateThreadRunning;
         public bool isRunning;
         Cue currentlyPlayingMusicTrack;
 
@@ -116,6 +116,8 @@ namespace SelvaLix
             {
                 TextureBank.unload(bg.Texture);
             }
+            TextureBank.unload(white);
+            Content.Unload();
             if (BackgroundObjects != null)
                 BackgroundObjects.Clear();
             if (ParticleEffects != null)
@@ -240,10 +242,7 @@ namespace SelvaLix
                     stickyFrictionTime = 0;
                 // Update does not return until the update thread's pass over the updatables has
                 // finished.
-                while (updateThreadRunning)
-                {
-                    /*wait for the secondary thread to finish*/
-                }
+                SpinWait.SpinUntil(() => !updateThreadRunning);
             }
             else
             {

@@ -130,9 +130,8 @@ namespace SelvaLix
                 }
 
                 // Tells XNA the long loading frame was intended, so it does not run a burst of
-                // catch-up updates. This is done only after the minimum time has passed.
-                if (passedMinimumTime)
-                    ScreenManager.Game.ResetElapsedTime();
+                // catch-up updates.
+                ScreenManager.Game.ResetElapsedTime();
             }
         }
 

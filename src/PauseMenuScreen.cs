@@ -14,8 +14,8 @@ namespace SelvaLix
     internal class PauseMenuScreen : MenuScreen
     {
         /// <summary>
-        /// Null when the parameterless constructor is used. Restart and end-run use it without a
-        /// null check.
+        /// Null when the parameterless constructor is used: Restart then does nothing, and Quit
+        /// opens the tile menu with the game's content. End-run is offered only with a level.
         /// </summary>
         private Level pausedLevel;
 
@@ -150,6 +150,8 @@ namespace SelvaLix
         {
             // The paused level is removed before loading from its path, so the old and new copies
             // never run together.
+            if (pausedLevel == null)
+                return;
             ScreenManager.RemoveScreen(pausedLevel);
 
             LevelLoadingScreen.Load(ScreenManager, false, e.PlayerIndex, pausedLevel.path);
@@ -186,9 +188,8 @@ namespace SelvaLix
                 pausedLevel.Dispose();
             }
 
-            // Reads pausedLevel.Content after the level has been disposed, and also when
-            // pausedLevel is null.
-            ScreenManager.AddScreen(new TileMenuScreen(ScreenManager, pausedLevel.Content), null);
+            // The level's content manager can still load after the level unloaded it.
+            ScreenManager.AddScreen(new TileMenuScreen(ScreenManager, pausedLevel != null ? pausedLevel.Content : ScreenManager.Game.Content), null);
             
         }
 

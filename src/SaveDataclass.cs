@@ -105,7 +105,7 @@ namespace SelvaLix
                     screenManager.ShowPopup("No Memory Device\nWasSelected!\nProgress will not\nBe saved!");
                     return;
                 }
-                Stream stream = container.OpenFile("Hatland.sav", FileMode.Open);
+                using Stream stream = container.OpenFile("Hatland.sav", FileMode.Open);
                 
                 // Read the XML data from the stream back into the object.
                 XmlSerializer serializer = new XmlSerializer(typeof(SaveFileData));
@@ -177,7 +177,7 @@ namespace SelvaLix
                 dataBundle.settings = Settings.s;
 
                 // Create truncates any existing file, so each commit rewrites the whole state.
-                Stream stream = container.OpenFile("Hatland.sav", FileMode.Create);
+                using Stream stream = container.OpenFile("Hatland.sav", FileMode.Create);
 
                 // Convert the object to XML data and put it in the stream.
                 XmlSerializer serializer = new XmlSerializer(typeof(SaveFileData));
@@ -200,16 +200,19 @@ namespace SelvaLix
         static void getStorageDeviceResult(IAsyncResult result)
         {
             Utils.device = StorageDevice.EndShowSelector(result);
-            // A disconnected device opens no container, so the requested load or save never
-            // happens.
-            if (Utils.device.IsConnected)
+            // A cancelled selector gives no device, which turns saving off as a missing
+            // container does. A disconnected device opens no container, so the requested load
+            // or save never happens.
+            if (Utils.device == null)
+                getStorageContainerResult(null);
+            else if (Utils.device.IsConnected)
             {
                 Utils.device.BeginOpenContainer("Hatland", new AsyncCallback(getStorageContainerResult), "StorageContainerSelection");
             }
         }
         static void getStorageContainerResult(IAsyncResult result)
         {
-            StorageContainer container = Utils.device.EndOpenContainer(result);
+            StorageContainer container = Utils.device == null ? null : Utils.device.EndOpenContainer(result);
             if (isLoading)
             {
                 CommitChanges(container);

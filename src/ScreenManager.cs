@@ -274,10 +274,11 @@ namespace SelvaLix
                 }
                 catch (Exception e)
                 {
-                    // A screen whose Draw throws is removed and replaced by an error popup. The
-                    // message is clipped so it fits the box.
+                    // A screen whose Draw throws is removed and replaced by an error popup, and i
+                    // steps back so the screen shifted into its slot is still drawn. The message
+                    // is clipped so it fits the box.
                     if (screens[i] != null)
-                        this.RemoveScreen(screens[i]);
+                        this.RemoveScreen(screens[i--]);
                     ShowPopup("A Critical Error Occured!\n\n " + clipStringForMessageBox(e.Message));
                     Console.WriteLine(e);
                     if (screens.Count == 0)

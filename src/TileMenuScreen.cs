@@ -182,6 +182,9 @@ namespace SelvaLix
 
 
             }
+            TextureBank.unload(glassTop);
+            TextureBank.unload(glassBase);
+            TextureBank.unload(whiteCircle);
 
 
         }
@@ -336,6 +339,8 @@ namespace SelvaLix
                 offsetPosition.Y = reverseAlpha * screenManager.GraphicsDevice.Viewport.Height;
                 menus[currentMenuIndex].DrawAtOffset(offsetPosition, gameTime);
                 screenManager.SpriteBatch.Draw(glassTop, Vector2.Zero + offsetPosition, Color.White);
+                if (titleImage != null)
+                    screenManager.SpriteBatch.Draw(titleImage, titleImagePos + offsetPosition, Color.White);
                 screenManager.SpriteBatch.Draw(glassBase, basePosition + offsetPosition, Color.White);
                 Vector2 titleSize = titleFont.MeasureString(title);
                 Vector2 pos2 = new Vector2(screenManager.GraphicsDevice.Viewport.Width / 2 - titleSize.X / 2, glassTop.Height / 2 - (titleSize.Y / 2));
@@ -383,6 +388,8 @@ namespace SelvaLix
 
             // Drawn after the menus so the glass bars and title cover the tiles.
             screenManager.SpriteBatch.Draw(glassTop, Vector2.Zero, Color.White);
+            if (titleImage != null)
+                screenManager.SpriteBatch.Draw(titleImage, titleImagePos, Color.White);
             screenManager.SpriteBatch.Draw(glassBase, basePosition, Color.White);
             Vector2 titleSize2 = titleFont.MeasureString(title);
             Vector2 pos = new Vector2(screenManager.GraphicsDevice.Viewport.Width / 2 - titleSize2.X / 2, glassTop.Height / 2 - (titleSize2.Y / 2));

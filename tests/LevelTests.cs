@@ -32,7 +32,11 @@ namespace SelvaLix.Tests
             using (GameHost host = new GameHost("Levels/Sample.xml"))
             {
                 Assert.IsType<LevelLoadingScreen>(host.Top);
+                // The time of the loading frame is dropped, so the game does not catch up on it.
+                System.Reflection.FieldInfo owed = typeof(Game).GetField("_accumulatedElapsedTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                owed.SetValue(host.Game, TimeSpan.FromSeconds(2));
                 Level level = OpenLevel(host);
+                Assert.Equal(TimeSpan.Zero, owed.GetValue(host.Game));
                 Assert.Equal(3, level.BackgroundObjects.Count);
                 Assert.Single(level.Rectangles);
                 Assert.Single(level.JumpthroughRectangles);
@@ -100,6 +104,16 @@ namespace SelvaLix.Tests
                 Assert.DoesNotContain(level, host.Screens.GetScreens());
                 Assert.Empty(level.BackgroundObjects);
             }
+
+            // The reduced menu has no level: Restart Level does nothing, End Run quits to the tile menu.
+            using (GameHost host = new GameHost())
+            {
+                PauseMenuScreen reduced = new PauseMenuScreen();
+                host.Screens.AddScreen(reduced, PlayerIndex.One);
+                Assert.Same(reduced, Open<PauseMenuScreen>(host, Keys.Down, Keys.Enter));
+                Open<MessageBoxScreen>(host, Keys.Down, Keys.Enter);
+                Open<TileMenuScreen>(host, Keys.Enter);
+            }
         }
 
         [Fact]
@@ -158,6 +172,20 @@ namespace SelvaLix.Tests
                 host.Press(Keys.Enter);
                 TileMenuScreen tiles = Open<TileMenuScreen>(host);
                 Assert.Equal(new[] { "Select", "Go Back" }, tiles.inputDisplays.Select(d => d.inputAction));
+
+                // A title image set on the menu is drawn on its glass top.
+                GraphicsDevice device = host.Game.GraphicsDevice;
+                Texture2D image = new Texture2D(device, 600, 10);
+                image.SetData(Enumerable.Repeat(Color.Red, 6000).ToArray());
+                tiles.setTitleimage(image);
+                Vector2 at = (Vector2)typeof(TileMenuScreen).GetField("titleImagePos", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(tiles);
+                RenderTarget2D target = new RenderTarget2D(device, device.Viewport.Width, device.Viewport.Height);
+                device.SetRenderTarget(target);
+                tiles.Draw(new GameTime());
+                device.SetRenderTarget(null);
+                Color[] pixel = new Color[1];
+                target.GetData(0, new Rectangle((int)at.X + 2, (int)at.Y + 2, 1, 1), pixel, 0, 1);
+                Assert.Equal(Color.Red, pixel[0]);
 
                 TileMenu menu = tiles.menus[0];
                 Texture2D tile = TextureBank.load("Menus/WhiteCircle", host.Game.Content);

@@ -106,6 +106,21 @@ namespace SelvaLix.Tests
             }
         }
 
+        class CountingPopup : GameScreen
+        {
+            public int draws;
+
+            public CountingPopup()
+            {
+                IsPopup = true;
+            }
+
+            public override void Draw(GameTime gameTime)
+            {
+                draws++;
+            }
+        }
+
         [Fact]
         public void PopupsShowAMessageAndAScreenThatFailsToDrawIsReplacedByOne()
         {
@@ -118,9 +133,13 @@ namespace SelvaLix.Tests
                 Assert.IsType<PressStartScreen>(host.Top);
 
                 BrokenScreen broken = new BrokenScreen();
+                CountingPopup above = new CountingPopup();
                 host.Screens.AddScreen(broken, null);
+                host.Screens.AddScreen(above, null);
                 host.Step();
                 Assert.DoesNotContain(broken, host.Screens.GetScreens());
+                // The screen above it is still drawn in the same frame.
+                Assert.Equal(1, above.draws);
                 string message = (string)typeof(MessageBoxScreen).GetField("message", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(host.Top);
                 Assert.StartsWith("A Critical Error Occured!\n\n ", message);
 
