@@ -68,7 +68,6 @@ namespace SelvaLix
 
         float zoomToRate;
         float zoomTo;
-        float zoomToChange;
 
         bool shiftingZoom = false;
 
@@ -143,8 +142,6 @@ namespace SelvaLix
                 else
                     zoomDelta = (zoomTo - Zoom) * (float)gameTime.ElapsedGameTime.TotalSeconds * zoomToRate;
 
-                zoomToChange += zoomDelta;
-
                 // Easing ends once zoomTo is no further than this step. The delta of that final
                 // frame is not applied.
                 if (Math.Abs(zoomTo - Zoom) <= Math.Abs(zoomDelta))
@@ -177,7 +174,6 @@ namespace SelvaLix
             {
                 zoomTo = destinationZoom * Zoom;
                 zoomToRate = zoomRate;
-                zoomToChange = 0;
                 shiftingZoom = true;
             }
         }
