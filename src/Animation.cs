@@ -132,7 +132,7 @@ namespace SelvaLix
             int textureColumn = (int)(texture.Width / frameWidth); // # of columns
 
             // Example: 16 frames in 2 rows, index 9: 9/16*2 = 1.125, so row 1.
-            int currentRow = (int)((double)currentFrameIndex / (double)(numberOfFrames) * textureRow);
+            int currentRow = (int)((double)currentFrameIndex / numberOfFrames * textureRow);
 
             // numberOfFrames / textureRow is frames per row. For 512 wide and 16 frames in 2 rows,
             // each cell is 512/8 = 64, so index 9 gives x = (9 % 8) * 64 = 64.
@@ -154,7 +154,7 @@ namespace SelvaLix
             int textureRow = (int)(texture.Height / frameHeight); //Gives the texture's number of rows
             int textureColumn = (int)(texture.Width / frameWidth); // # of columns
 
-            int currentRow = (int)((double)currentFrameIndex / (double)(numberOfFrames) * textureRow);
+            int currentRow = (int)((double)currentFrameIndex / numberOfFrames * textureRow);
 
             Rectangle rect = new Rectangle(
                             (int)((currentFrameIndex % textureColumn) * (texture.Width / (numberOfFrames / textureRow))), // makes sure the animation start x values are right
@@ -174,7 +174,7 @@ namespace SelvaLix
             int textureRow = (int)(texture.Height / frameHeight); //Gives the texture's number of rows
             int textureColumn = (int)(texture.Width / frameWidth); // # of columns
 
-            int currentRow = (int)((double)currentFrameIndex / (double)(numberOfFrames) * textureRow);
+            int currentRow = (int)((double)currentFrameIndex / numberOfFrames * textureRow);
 
             Rectangle rect = new Rectangle(
                             (int)((currentFrameIndex % textureColumn) * (texture.Width / (numberOfFrames / textureRow))), // makes sure the animation start x values are right
@@ -198,7 +198,7 @@ namespace SelvaLix
             int textureRow = (int)(texture.Height / frameHeight); //Gives the texture's number of rows
             int textureColumn = (int)(texture.Width / frameWidth); // # of columns
 
-            int currentRow = (int)((double)frameIndex / (double)(numberOfFrames) * textureRow);
+            int currentRow = (int)((double)frameIndex / numberOfFrames * textureRow);
 
             Rectangle rect = new Rectangle(
                             (int)((frameIndex % textureColumn) * (texture.Width / (numberOfFrames / textureRow))), // makes sure the animation start x values are right
@@ -217,7 +217,7 @@ namespace SelvaLix
             int textureRow = (int)(texture.Height / frameHeight); //Gives the texture's number of rows
             int textureColumn = (int)(texture.Width / frameWidth); // # of columns
 
-            int currentRow = (int)((double)frameIndex / (double)(numberOfFrames) * textureRow);
+            int currentRow = (int)((double)frameIndex / numberOfFrames * textureRow);
 
             Rectangle rect = new Rectangle(
                             (int)((frameIndex % textureColumn) * (texture.Width / (numberOfFrames / textureRow))), // makes sure the animation start x values are right

@@ -195,7 +195,7 @@ namespace SelvaLix
 
             // The position cancels out, so this is the length of (distanceX, distanceY): offsets
             // (3, -4) give 5.
-            distance = Math.Sqrt(Math.Pow((((double)this._pos.Y + distanceY) - ((double)this._pos.Y)), 2) + Math.Pow((((double)this._pos.X + distanceX) - ((double)this._pos.X)), 2));
+            distance = Math.Sqrt(Math.Pow((this._pos.Y + distanceY) - this._pos.Y, 2) + Math.Pow((this._pos.X + distanceX) - this._pos.X, 2));
 
             shaking = true;
         }

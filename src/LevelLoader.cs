@@ -759,12 +759,11 @@ namespace SelvaLix
 				// Both x and y attributes are read as floats. The element's text content is not
 				// used.
 				xmlRdr.MoveToAttribute("x");
-				Vector2 pos;
 				float xPosition = xmlRdr.ReadContentAsFloat();
 				xmlRdr.MoveToAttribute("y");
 				float yPosition = xmlRdr.ReadContentAsFloat();
 
-				pos = new Vector2((float)(xPosition), (float)(yPosition));
+				Vector2 pos = new Vector2(xPosition, yPosition);
 
 				xmlRdr.MoveToElement();
 				xmlRdr.Read();
@@ -866,25 +865,25 @@ namespace SelvaLix
 			Viewport viewport = level.ScreenManager.GraphicsDevice.Viewport;
 
 			// dodgy!!!
-			float updateObjectGraphDrawWidth = ((float)viewport.Width / 3) / ((float)level.Updatables.Count);
+			float updateObjectGraphDrawWidth = ((float)viewport.Width / 3) / level.Updatables.Count;
 
 			level.ScreenManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 
 			for (int i = 0; i < level.Updatables.Count; i++)
 			{
 				//Draw Graph Here ////////////////////////////////////
-				int height = (int)(((float)level.Updatables[i].cycleTime / (float)level.updateCycleTime) * level.ScreenManager.GraphicsDevice.Viewport.Height);
+				int height = (int)((level.Updatables[i].cycleTime / level.updateCycleTime) * level.ScreenManager.GraphicsDevice.Viewport.Height);
 				// This draws a dark backing rectangle one pixel larger on each side, behind the
 				// blue bar drawn next.
-				level.ScreenManager.SpriteBatch.Draw(graphTex, new Rectangle((int)((float)i * updateObjectGraphDrawWidth) + (i + 1)-1, level.ScreenManager.GraphicsDevice.Viewport.Height-height-1, (int)updateObjectGraphDrawWidth+2, height+2), new Color(0,0,0,180));
-				level.ScreenManager.SpriteBatch.Draw(graphTex, new Rectangle((int)((float)i * updateObjectGraphDrawWidth) + (i + 1), level.ScreenManager.GraphicsDevice.Viewport.Height - height, (int)updateObjectGraphDrawWidth, height), new Color(20, 20, 170, 180));
+				level.ScreenManager.SpriteBatch.Draw(graphTex, new Rectangle((int)(i * updateObjectGraphDrawWidth) + (i + 1)-1, level.ScreenManager.GraphicsDevice.Viewport.Height-height-1, (int)updateObjectGraphDrawWidth+2, height+2), new Color(0,0,0,180));
+				level.ScreenManager.SpriteBatch.Draw(graphTex, new Rectangle((int)(i * updateObjectGraphDrawWidth) + (i + 1), level.ScreenManager.GraphicsDevice.Viewport.Height - height, (int)updateObjectGraphDrawWidth, height), new Color(20, 20, 170, 180));
 
 				// This keeps only the text after the last '.', which drops the namespace from the
 				// type name.
 				string str = level.Updatables[i].ToString().Substring(level.Updatables[i].ToString().LastIndexOf('.')+1);
 				// The label is rotated a quarter turn so it runs vertically beside its bar, just
 				// above the bar's top.
-				level.ScreenManager.SpriteBatch.DrawString(graphFont, str, new Vector2((int)((float)(i + 1) * updateObjectGraphDrawWidth) + (i + 1) + 2, level.ScreenManager.GraphicsDevice.Viewport.Height - (height + 10)-graphFont.MeasureString(str).X), Color.White, MathHelper.PiOver2,Vector2.Zero,1,SpriteEffects.None,1);
+				level.ScreenManager.SpriteBatch.DrawString(graphFont, str, new Vector2((int)((i + 1) * updateObjectGraphDrawWidth) + (i + 1) + 2, level.ScreenManager.GraphicsDevice.Viewport.Height - (height + 10)-graphFont.MeasureString(str).X), Color.White, MathHelper.PiOver2,Vector2.Zero,1,SpriteEffects.None,1);
 				
 				//////////////////////////////////////////////////////
 				string graphText = "UpdatableObjects: " + level.Updatables.Count;

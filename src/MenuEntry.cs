@@ -86,7 +86,7 @@ namespace SelvaLix
 
             // Rebuilding the colour from RGB makes it opaque before it is scaled: a
             // TransitionAlpha of 128 dims every channel to about half.
-            colour = new Color((int)colour.R, (int)colour.G, (int)colour.B);
+            colour = new Color(colour.R, colour.G, colour.B);
             colour = colour * (screen.TransitionAlpha / (float)255);
             ScreenManager manager = screen.ScreenManager;
             SpriteBatch spriteBatch = manager.SpriteBatch;

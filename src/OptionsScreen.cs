@@ -196,10 +196,10 @@ namespace SelvaLix{
 
             // The XACT "Music" category takes 0 to 1, so the step is divided by 100, giving 75 as
             // 0.75.
-            ScreenManager.audioEngine.GetCategory("Music").SetVolume((float)volumes[currentVolume] / 100f);
+            ScreenManager.audioEngine.GetCategory("Music").SetVolume(volumes[currentVolume] / 100f);
 
             // The same fraction is stored so the chosen level is kept in Settings.
-            Settings.s.volume = (float)volumes[currentVolume] / 100f;
+            Settings.s.volume = volumes[currentVolume] / 100f;
 
             SetMenuEntryText();
         }

@@ -113,7 +113,7 @@ namespace SelvaLix
             {
                 // Blacks out fully during fade-in; otherwise the black fade follows
                 // TransitionAlpha.
-                ScreenManager.FadeBackBufferToBlack((int)TransitionAlpha);
+                ScreenManager.FadeBackBufferToBlack(TransitionAlpha);
             }
             else
             {

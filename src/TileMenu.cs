@@ -52,10 +52,10 @@ namespace SelvaLix
             {
                 // Greyscale tint scaled by transitionAlpha, e.g. 0.5 gives (127,127,127,255) after
                 // truncation.
-                transitionColor.R = (byte)(((float)255) * transitionAlpha); 
-                transitionColor.G = (byte)(((float)255) * transitionAlpha);
-                transitionColor.B = (byte)(((float)255) * transitionAlpha);
-                transitionColor.A = ((byte)255);
+                transitionColor.R = (byte)(255 * transitionAlpha); 
+                transitionColor.G = (byte)(255 * transitionAlpha);
+                transitionColor.B = (byte)(255 * transitionAlpha);
+                transitionColor.A = 255;
             }
             else
             {

@@ -362,7 +362,7 @@ namespace SelvaLix
                     // restored menu at 360, old at -360.
                     menus[indexFrom].transitionAlpha = 1 - (tileTransitionTime / TILESCREEN_TRANSITION_TIME); // set transition alpha of tiles
                     menus[currentMenuIndex].transitionAlpha = 1;
-                    offsetPosition.Y = (screenManager.GraphicsDevice.Viewport.Height + -(((float)tileTransitionTime / TILESCREEN_TRANSITION_TIME)) * (float)screenManager.GraphicsDevice.Viewport.Height);
+                    offsetPosition.Y = (screenManager.GraphicsDevice.Viewport.Height + -(tileTransitionTime / TILESCREEN_TRANSITION_TIME) * screenManager.GraphicsDevice.Viewport.Height);
                     menus[currentMenuIndex].DrawAtOffset(offsetPosition, gameTime);
                     offsetPosition.Y = offsetPosition.Y - screenManager.GraphicsDevice.Viewport.Height;
                     menus[indexFrom].DrawAtOffset(offsetPosition, gameTime);
@@ -375,7 +375,7 @@ namespace SelvaLix
                     menus[currentMenuIndex].transitionAlpha = 1;
                     // Going forward, the old menu slides down from 0 to the viewport height. The
                     // new menu follows one viewport above, ending at 0.
-                    offsetPosition.Y = ((float)tileTransitionTime / TILESCREEN_TRANSITION_TIME) * (float)screenManager.GraphicsDevice.Viewport.Height;
+                    offsetPosition.Y = (tileTransitionTime / TILESCREEN_TRANSITION_TIME) * screenManager.GraphicsDevice.Viewport.Height;
                     menus[indexFrom].DrawAtOffset(offsetPosition, gameTime);
                     offsetPosition.Y = offsetPosition.Y - screenManager.GraphicsDevice.Viewport.Height;
                     menus[currentMenuIndex].DrawAtOffset(offsetPosition, gameTime);

@@ -344,7 +344,7 @@ namespace SelvaLix
                 // Outgoing enemies start at 0.94 of the scale, matching the backdrop factor above,
                 // and grow back to full scale by transition 1. At transition 0 with scale 6.2 that
                 // gives 5.828.
-                pixel_scale = (float)(((1 - (1 - transition) * .06f)) * temp);
+                pixel_scale = (1 - (1 - transition) * .06f) * temp;
 
                 for (int i = 0; i < transitionOffEnemyList.Count; i++)
                 {
