@@ -24,8 +24,8 @@ namespace SelvaLix
             base.LoadContent();
 
             // Seconds between shots; at 60 frames per second about 11 frames pass between bullets.
-            cooldownDuration = 0.18f;
-            bulletVelocity = new Vector2(900.0f, 0);
+            cooldownDuration = PlayerShip.SHOT_COOLDOWN;
+            bulletVelocity = new Vector2(PlayerShip.BULLET_SPEED, 0);
         }
 
 

@@ -140,7 +140,7 @@ namespace SelvaLix
             timeDilation = (stickyFrictionTime > 0) ? timeDilation / 5.0 : timeDilation;
             // Keeps dilation positive so the scaled step never reaches zero or goes negative.
             if (timeDilation <= 0)
-                timeDilation = 0.000009999999747378752;
+                timeDilation = 0.00001f;
             TimeSpan elapsedTime = gameTime.ElapsedGameTime;
             if (!Settings.s.isFramerateIndependant)
             {
@@ -153,7 +153,7 @@ namespace SelvaLix
                 // Slow frames switch to a fixed 30 fps step and others to 60 fps. The step is then
                 // the target interval times dilation, and the measured time is not used.
                 if (averageFrameRate >= Constants.FramerateCutoff)
-                    ScreenManager.Game.TargetElapsedTime = TimeSpan.FromSeconds(0.03333333333333333333333333333333);
+                    ScreenManager.Game.TargetElapsedTime = TimeSpan.FromSeconds(Constants.MaxTimeStepInterval);
                 else
                     ScreenManager.Game.TargetElapsedTime = TimeSpan.FromSeconds(0.01666666666666666666666666666667);
                 elapsedTime = TimeSpan.FromSeconds(ScreenManager.Game.TargetElapsedTime.TotalSeconds * timeDilation);

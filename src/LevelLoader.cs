@@ -374,7 +374,7 @@ namespace SelvaLix
 				}
 
 				// Add to list, and move cursor fowards so t can find next object
-				tempBackObj.Z += .000001f * ((tempBackObj.GetHashCode()) / int.MaxValue);
+				tempBackObj.Z += LevelLoader.DEPTH_SHIFTER * ((tempBackObj.GetHashCode()) / int.MaxValue);
 				backgroundObjects.Add(tempBackObj);
 				marker = "backgroundObject";
 				while (xmlRdr.NodeType != System.Xml.XmlNodeType.EndElement && xmlRdr.Name != marker)
