@@ -789,7 +789,6 @@ namespace SelvaLix
 			if (xmlRdr.Name == checker)
 			{
 				xmlRdr.MoveToAttribute("r");
-				Color pos;
 				float red = xmlRdr.ReadContentAsFloat();
 				xmlRdr.MoveToAttribute("g");
 				float green = xmlRdr.ReadContentAsFloat();
@@ -798,7 +797,7 @@ namespace SelvaLix
 
 				// The float Color constructor takes components in the 0 to 1 range, so 1,1,1 is
 				// white.
-				pos = new Color(red, green, blue);
+				Color colour = new Color(red, green, blue);
 
 				xmlRdr.MoveToElement();
 				xmlRdr.Read();
@@ -809,7 +808,7 @@ namespace SelvaLix
 					System.Console.WriteLine("New Color: " + red + " " + green + " " + blue + " ");
 				}
 
-				return pos;
+				return colour;
 
 			}
 			System.Console.WriteLine("Error Reading Position -- Returning (0,0)");

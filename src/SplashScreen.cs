@@ -17,7 +17,7 @@ namespace SelvaLix
         Texture2D logoTexture;
         Rectangle fullscreen;
        
-        Texture2D white;
+        Texture2D gradient;
 
         /// <summary>
         /// Hold time in seconds, counted down only while the screen is fully active, so the fade-in
@@ -46,7 +46,7 @@ namespace SelvaLix
 
             logoTexture = content.Load<Texture2D>("Other/TeamLogo");
             fullscreen = new Rectangle(0, 0, ScreenManager.GraphicsDevice.Viewport.Width, ScreenManager.GraphicsDevice.Viewport.Height);
-            white= TextureBank.load("Other\\SplashScreenGradient", content);
+            gradient= TextureBank.load("Other\\SplashScreenGradient", content);
         }
 
 
@@ -135,7 +135,7 @@ namespace SelvaLix
             // Draw the gradient and the logo
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
            
-            spriteBatch.Draw(white, fullscreen, new Color(fade, fade, fade, fade));
+            spriteBatch.Draw(gradient, fullscreen, new Color(fade, fade, fade, fade));
             spriteBatch.Draw(logoTexture, logoRectangle, new Color(fade, fade, fade, fade));
             spriteBatch.End();
         }

@@ -221,7 +221,7 @@ namespace SelvaLix
                 if (pixel_scale != pixel_Scale_To)
                 {
                     bool isDecreasing = pixel_scale > pixel_Scale_To;
-                    pixel_scale += (isDecreasing == true ? -1 : 1) * (float)gameTime.ElapsedGameTime.TotalSeconds * ZOOM_RATE;
+                    pixel_scale += (isDecreasing ? -1 : 1) * (float)gameTime.ElapsedGameTime.TotalSeconds * ZOOM_RATE;
                     if (isDecreasing ? (pixel_Scale_To > pixel_scale) : (pixel_scale > pixel_Scale_To))
                     {
                         pixel_scale = pixel_Scale_To;
@@ -405,13 +405,13 @@ namespace SelvaLix
             if (enemyPool.Count <= 0)
             {
                 Console.WriteLine("Enemy Pool Empty on Assignment");
-                // ll falls in 1..enemyTypesAvaliable, since each zone adds one type. It is 0 only
-                // if NextDouble returns exactly 0. Values above 10, and 0, take the default
+                // enemyType falls in 1..enemyTypesAvaliable, since each zone adds one type. It is
+                // 0 only if NextDouble returns exactly 0. Values above 10, and 0, take the default
                 // branch.
-                int ll = (int)Math.Ceiling((Utils.random.NextDouble() * enemyTypesAvaliable));
+                int enemyType = (int)Math.Ceiling((Utils.random.NextDouble() * enemyTypesAvaliable));
 
                 Enemy newEnemy;
-                switch (ll)
+                switch (enemyType)
                 {
                     case 1:
                         newEnemy = new Enemy(ScreenManager, this, Vector2.Zero);
